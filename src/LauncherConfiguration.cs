@@ -1,0 +1,36 @@
+namespace IxneMex.Launcher {
+internal static class LauncherConfiguration
+{
+    /// <summary>
+    /// The manifest and its detached signature are fetched separately from these two addresses.
+    /// </summary>
+    public const string ManifestUrl = "https://game-portal.example/Update/manifest.json";
+
+    public const string ManifestSignatureUrl = "https://game-portal.example/Update/manifest.sig";
+
+    /// <summary>
+    /// File paths from the manifest are appended here with forward slashes after the trailing slash
+    /// is trimmed.
+    /// </summary>
+    public const string FilesBaseUrl = "https://game-portal.example/Update/Files/";
+
+    public const string MainExecutable = "Main.exe";
+
+    /// <summary>
+    /// Relative to the install root and resolved through FullPath, like every path defined here.
+    /// </summary>
+    public const string LocalVersionFile = "Data/Launcher/version.dat";
+
+    public const string UpdaterExecutable = "IxneMexUpdater.exe";
+
+    public const string UpdatePlanFile = "Data/Launcher/update-plan.json";
+
+    public const string WebsiteUrl = "https://game-portal.example";
+
+    public const string DiscordUrl = "https://discord.com";
+
+    public const string RankingUrl = "https://game-portal.example/rankings/resets/";
+
+    public const string WhatsAppUrl = "https://web.whatsapp.com";
+}
+}
