@@ -1,18 +1,25 @@
+using System.Configuration;
+
 namespace IxneMex.Launcher {
 internal static class LauncherConfiguration
 {
     /// <summary>
+    /// The UpdateUrl setting of the launcher's config file; the three addresses below lie under it.
+    /// </summary>
+    private static readonly string UpdateUrl = ConfigurationManager.AppSettings["UpdateUrl"] ?? "https://game-portal.example/Update";
+
+    /// <summary>
     /// The manifest and its detached signature are fetched separately from these two addresses.
     /// </summary>
-    public const string ManifestUrl = "https://game-portal.example/Update/manifest.json";
+    public static readonly string ManifestUrl = UpdateUrl + "/manifest.json";
 
-    public const string ManifestSignatureUrl = "https://game-portal.example/Update/manifest.sig";
+    public static readonly string ManifestSignatureUrl = UpdateUrl + "/manifest.sig";
 
     /// <summary>
     /// File paths from the manifest are appended here with forward slashes after the trailing slash
     /// is trimmed.
     /// </summary>
-    public const string FilesBaseUrl = "https://game-portal.example/Update/Files/";
+    public static readonly string FilesBaseUrl = UpdateUrl + "/Files/";
 
     public const string MainExecutable = "Main.exe";
 
@@ -20,6 +27,8 @@ internal static class LauncherConfiguration
     /// Relative to the install root and resolved through FullPath, like every path defined here.
     /// </summary>
     public const string LocalVersionFile = "Data/Launcher/version.dat";
+
+    public const string AudioSettingsFile = "Data/Launcher/audio.dat";
 
     public const string UpdaterExecutable = "IxneMexUpdater.exe";
 

@@ -110,8 +110,8 @@ public sealed class LauncherForm : Form {
             byte[] manifestBytes = await http.GetByteArrayAsync(LauncherConfiguration.ManifestUrl);
             string signature = await http.GetStringAsync(LauncherConfiguration.ManifestSignatureUrl);
             // The signature is checked over the raw downloaded bytes before any decoding, so a
-            // manifest that fails verification is never parsed; the CryptographicException path
-            // below clears the manifest so no update can run from it.
+            // manifest that fails verification is never parsed; both catch paths below clear the
+            // manifest, so no update can run from one that was refused.
             ManifestSignatureVerifier.Verify(manifestBytes,signature);
             // The strict UTF-8 decoder throws on invalid byte sequences instead of substituting
             // characters, so malformed text surfaces as an error rather than a silently altered
@@ -132,7 +132,7 @@ public sealed class LauncherForm : Form {
         } catch(CryptographicException ex) {
             manifest=null; status.Text="SEGURIDAD: " + ex.Message; play.Enabled=false;
             MessageBox.Show(ex.Message,"IxneMex - Firma inválida",MessageBoxButtons.OK,MessageBoxIcon.Error);
-        } catch(Exception ex) { status.Text="No se pudo comprobar: " + ex.Message; play.Enabled=File.Exists(FullPath(LauncherConfiguration.MainExecutable)); }
+        } catch(Exception ex) { manifest=null; status.Text="No se pudo comprobar: " + ex.Message; play.Enabled=File.Exists(FullPath(LauncherConfiguration.MainExecutable)); }
         finally { SetBusy(false,null); }
     }
 
@@ -300,7 +300,7 @@ public sealed class LauncherForm : Form {
     /// it, so a relative path cannot write outside the launcher directory; this runs for each file
     /// before any download or hash check.
     /// </summary>
-    private static string FullPath(string relative) { string root=Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory); string full=Path.GetFullPath(Path.Combine(root,relative.Replace('/',Path.DirectorySeparatorChar))); if(!full.StartsWith(root,StringComparison.OrdinalIgnoreCase)) throw new InvalidDataException("Ruta no permitida: " + relative); return full; }
+    internal static string FullPath(string relative) { string root=Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory); string full=Path.GetFullPath(Path.Combine(root,relative.Replace('/',Path.DirectorySeparatorChar))); if(!full.StartsWith(root,StringComparison.OrdinalIgnoreCase)) throw new InvalidDataException("Ruta no permitida: " + relative); return full; }
     private static void ValidateManifest(UpdateManifest value) {
         if(value.Files.Count > 50000) throw new InvalidDataException("El manifiesto excede el límite de archivos.");
         HashSet<string> paths=new HashSet<string>(StringComparer.OrdinalIgnoreCase);

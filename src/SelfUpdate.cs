@@ -16,7 +16,7 @@ namespace IxneMex.Launcher
     /// </summary>
     internal static class ManifestSignatureVerifier
     {
-        private const string PublicKeyXml = "<RSAKeyValue><Modulus>pQWJaYZCV7d8Rtq2uN955eRD3Hnqz3FYS2nkNr9+5FbxPtpk5TCY4siYdnw6YYo8C4Vz6b+R7lbYl4qQYaDztAXVBwvhFrROq7kaCZ5zJkV8zQ8C0TJjHfUcWNqVdlIS1hykEbw/8VatWHShmISc/3+oN2SeAMDLJqUTt9aWc1cs7XVRz72hrGTCrXiNl4AXPE1bXggNVvmwu9LS8cDC3Sh/yTQTY7nD+0Lrnn6QYs2/zhMkq8NzwDEiLunHeuA61XeNf1RHLZge4llnH1+wGYI8wlDsdapqPowH+ISdG1eoY7icHJeHeptYR/xniQNuIUkLICBBA+cQu4L+Cs7GIoy2qKLvITnr9SYchJqUAkphJpg7udx1eLZnPEzUw4yjQeRq8RMJhsNqrFQcMpVaXqA/5SX7dhpXbcuMHjnvlLlj154P9+hm0Km/qJSzKAxelM235gYLXJyEDEB9CZOBkG1yEjicc2YPRyhr490OruAVDMZOdYlidrfPQ+7+jMu9</Modulus><Exponent>AQAB</Exponent></RSAKeyValue>";
+        private static readonly string PublicKeyXml = LauncherPublicKey.Xml;
 
         public static void Verify(byte[] manifestBytes, string base64Signature)
         {
