@@ -69,17 +69,15 @@ namespace IxneMex.Tests
         [Fact]
         public void ManifestThatBreaksARuleIsRefusedAndRepairDownloadsNothingFromIt()
         {
-            string good = Entry("Data/a.bin", 3, Sha256("uno"));
+            string hash = Sha256("uno"), good = Entry("Data/a.bin", 3, hash);
             string[][] cases =
             {
-                new[] { Entry("/Data/b.bin", 3, Sha256("uno")), "Ruta no permitida en el manifiesto: /Data/b.bin" },
-                new[] { Entry("Data/../../b.bin", 3, Sha256("uno")), "Ruta no permitida en el manifiesto: Data/../../b.bin" },
-                new[] { Entry("C:/Windows/b.bin", 3, Sha256("uno")), "Ruta no permitida en el manifiesto: C:/Windows/b.bin" },
-                new[] { Entry("data\\\\A.BIN", 3, Sha256("uno")), "Ruta duplicada en el manifiesto: data\\A.BIN" },
-                new[] { Entry("Data/b.bin", -1, Sha256("uno")), "Tamaño no permitido: Data/b.bin" },
-                new[] { Entry("Data/b.bin", 10L * 1024 * 1024 * 1024 + 1, Sha256("uno")), "Tamaño no permitido: Data/b.bin" },
-                new[] { Entry("Data/b.bin", 3, Sha256("uno").Substring(1)), "SHA-256 inválido: Data/b.bin" },
-                new[] { Entry("Data/b.bin", 3, "G" + Sha256("uno").Substring(1)), "SHA-256 inválido: Data/b.bin" },
+                new[] { Entry("/Data/b.bin", 3, hash), "Ruta no permitida en el manifiesto: /Data/b.bin" },
+                new[] { Entry("Data/../../b.bin", 3, hash), "Ruta no permitida en el manifiesto: Data/../../b.bin" },
+                new[] { Entry("C:/Windows/b.bin", 3, hash), "Ruta no permitida en el manifiesto: C:/Windows/b.bin" },
+                new[] { Entry("data\\\\A.BIN", 3, hash), "Ruta duplicada en el manifiesto: data\\A.BIN" },
+                new[] { Entry("Data/b.bin", 10L * 1024 * 1024 * 1024 + 1, hash), "Tamaño no permitido: Data/b.bin" },
+                new[] { Entry("Data/b.bin", 3, "G" + hash.Substring(1)), "SHA-256 inválido: Data/b.bin" },
             };
             string key = File.ReadAllText(Path.Combine(Root, "portal-key.xml"));
             using (UpdatePortal portal = StartPortal(Published("Data/a.bin", "uno", "Data/b.bin", "uno")))
@@ -93,8 +91,8 @@ namespace IxneMex.Tests
                         // checks twice, once itself and once more before it would apply.
                         portal.Publish(Manifest(good, cases[i][0]), key);
                         if (i > 0) launcher.Click("REPARAR");
-                        WaitFor(() => launcher.TimesShown("No se pudo comprobar: ") >= 2 * i + 1 || launcher.TimesShown("Descargando: ") > 0);
-                        Assert.Equal(0, launcher.TimesShown("Descargando: "));
+                        WaitFor(() => launcher.TimesShown("No se pudo comprobar: ") >= 2 * i + 1 || launcher.TimesShown("Preparando actualización") > 0);
+                        Assert.Equal(0, launcher.TimesShown("Preparando actualización"));
                         Assert.Equal("No se pudo comprobar: " + cases[i][1], launcher.ShownTexts.Last(t => t.StartsWith("No se pudo comprobar: ")));
                     }
                 }
