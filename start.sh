@@ -9,7 +9,8 @@ install=src/bin/Debug/net48
 cp stubs/game/bin/Debug/net48/Main.exe stubs/portal/published/
 cp stubs/portal/IxneMexLauncher.exe.config "$install/"
 mono stubs/portal/bin/Debug/net48/IxneMexPortal.exe stubs/portal/published 8787 &
-trap 'kill $!' EXIT
+portal=$!
+trap 'kill $portal' EXIT
 sleep 2
 mono "$install/IxneMexLauncher.exe"
 # A self-update closes the launcher and IxneMexUpdater.exe starts it again: the portal stays up until both are gone.
