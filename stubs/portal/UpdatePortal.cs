@@ -49,7 +49,7 @@ namespace IxneMex.Portal
             Manifest = manifest;
         }
 
-        public static byte[] BuildManifest(string folder)
+        private static byte[] BuildManifest(string folder)
         {
             string root = Path.GetFullPath(folder).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
             List<object> files = new List<object>();
