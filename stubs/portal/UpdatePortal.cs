@@ -95,6 +95,8 @@ namespace IxneMex.Portal
 
         public void Dispose()
         {
+            // Under Mono, Close alone leaves IsListening true, and Serve would go on looping.
+            listener.Stop();
             listener.Close();
         }
 
