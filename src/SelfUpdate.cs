@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
-using System.Net.Http;
-using System.Net.Http.Headers;
+using System.Security.Cryptography;
 using System.Threading.Tasks;
-using System.Web.Script.Serialization;
-using System.Windows.Forms;
 
 namespace IxneMex.Launcher
 {
@@ -21,7 +17,7 @@ namespace IxneMex.Launcher
         public static void Verify(byte[] manifestBytes, string base64Signature)
         {
             if (String.IsNullOrWhiteSpace(PublicKeyXml))
-                throw new System.Security.Cryptography.CryptographicException("El launcher todavía no tiene configurada la clave pública RSA.");
+                throw new CryptographicException("El launcher todavía no tiene configurada la clave pública RSA.");
 
             byte[] signature;
             try
@@ -33,10 +29,10 @@ namespace IxneMex.Launcher
             }
             catch (FormatException)
             {
-                throw new System.Security.Cryptography.CryptographicException("manifest.sig no contiene una firma Base64 válida.");
+                throw new CryptographicException("manifest.sig no contiene una firma Base64 válida.");
             }
 
-            using (System.Security.Cryptography.RSACryptoServiceProvider rsa = new System.Security.Cryptography.RSACryptoServiceProvider())
+            using (RSACryptoServiceProvider rsa = new RSACryptoServiceProvider())
             {
                 // Keeps the imported public key out of the machine's key container so nothing is
                 // left behind after disposal.
@@ -45,8 +41,8 @@ namespace IxneMex.Launcher
                 // VerifyData hashes manifestBytes with SHA-256 and checks PKCS#1 v1.5 padding; the
                 // bytes must be exactly those that were signed, so any re-encoding or trimming of
                 // the manifest text fails verification.
-                if (!rsa.VerifyData(manifestBytes, System.Security.Cryptography.CryptoConfig.MapNameToOID("SHA256"), signature))
-                    throw new System.Security.Cryptography.CryptographicException("La firma RSA del manifiesto no es válida. Actualización cancelada.");
+                if (!rsa.VerifyData(manifestBytes, CryptoConfig.MapNameToOID("SHA256"), signature))
+                    throw new CryptographicException("La firma RSA del manifiesto no es válida. Actualización cancelada.");
             }
         }
     }
@@ -89,7 +85,7 @@ namespace IxneMex.Launcher
                 // FileShare.Read lets other readers open the file while it is hashed but blocks
                 // writers.
                 using (FileStream stream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read))
-                using (System.Security.Cryptography.SHA256 sha256 = System.Security.Cryptography.SHA256.Create())
+                using (SHA256 sha256 = SHA256.Create())
                 {
                     byte[] hash = sha256.ComputeHash(stream);
                     // Yields 64 uppercase hex characters with no separators, e.g. bytes 0A 1B
