@@ -12,11 +12,9 @@ namespace IxneMex.Launcher
     /// </summary>
     internal static class ManifestSignatureVerifier
     {
-        private static readonly string PublicKeyXml = LauncherPublicKey.Xml;
-
         public static void Verify(byte[] manifestBytes, string base64Signature)
         {
-            if (String.IsNullOrWhiteSpace(PublicKeyXml))
+            if (String.IsNullOrWhiteSpace(LauncherPublicKey.Xml))
                 throw new CryptographicException("El launcher todavía no tiene configurada la clave pública RSA.");
 
             byte[] signature;
@@ -37,7 +35,7 @@ namespace IxneMex.Launcher
                 // Keeps the imported public key out of the machine's key container so nothing is
                 // left behind after disposal.
                 rsa.PersistKeyInCsp = false;
-                rsa.FromXmlString(PublicKeyXml);
+                rsa.FromXmlString(LauncherPublicKey.Xml);
                 // VerifyData hashes manifestBytes with SHA-256 and checks PKCS#1 v1.5 padding; the
                 // bytes must be exactly those that were signed, so any re-encoding or trimming of
                 // the manifest text fails verification.
