@@ -41,10 +41,7 @@ public sealed class LauncherForm : Form {
         if (!File.Exists(path)) return;
         try {
             using (Image loaded = Image.FromFile(path)) {
-                // The two 180° turns leave the orientation unchanged; the copy into a new Bitmap
-                // frees the file lock that Image.FromFile keeps.
-                loaded.RotateFlip(RotateFlipType.Rotate180FlipNone);
-                loaded.RotateFlip(RotateFlipType.Rotate180FlipNone);
+                // The copy into a new Bitmap frees the file lock that Image.FromFile keeps.
                 BackgroundImage = new Bitmap(loaded);
             }
         } catch (ArgumentException) { BackgroundImage = null; } catch (OutOfMemoryException) { BackgroundImage = null; }
